@@ -23,7 +23,7 @@ namespace LorsaTor.BLL
         {
             // A null alarm, or one whose message is null or empty, is dropped without saving and
             // without raising an error.
-            if (alarm == null || alarm.MESSAGE == null || alarm.MESSAGE == "") return;
+            if (alarm == null || alarm.ALARM == null || alarm.ALARM == "") return;
 
             // A new data-access object is taken from the factory on every call.
             IAlarm alarms = LorsaTor.DALFactory.Alarm.Create();

@@ -135,9 +135,9 @@ namespace LorsaTor.DAL
 
             // A null message is stored as SQL NULL through DBNull.Value, while an empty string is
             // stored as an empty string.
-            if (null != alarm.MESSAGE)
+            if (null != alarm.ALARM)
             {
-                ((MySqlParameter)parms[2]).Value = alarm.MESSAGE;
+                ((MySqlParameter)parms[2]).Value = alarm.ALARM;
             }
             else
             {

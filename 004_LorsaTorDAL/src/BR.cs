@@ -138,7 +138,7 @@ namespace LorsaTor.DAL
         /// Stores one alarm row for a device; a missing device code raises an exception and nothing
         /// is written.
         /// </summary>
-        public void insertAlarm(Alarm alarm)
+        public void insertAlarm(Model.Alarm alarm)
         {
             using (MySqlConnection cn = new MySqlConnection(ConnectionStringOrderDistributedTransaction))
             {

@@ -1,3 +1,5 @@
+using System;
+
 namespace LorsaTor.Model
 {
     /// <summary>
@@ -10,6 +12,7 @@ namespace LorsaTor.Model
         /// </summary>
         private string alarm;
         private string devCode;
+        private DateTime logTime;
 
         /// <summary>
         /// 设备标志
@@ -40,6 +43,22 @@ namespace LorsaTor.Model
             set
             {
                 alarm = value;
+            }
+        }
+
+        /// <summary>
+        /// 记录时间
+        /// </summary>
+        public DateTime LOGTIME
+        {
+            get
+            {
+                return logTime;
+            }
+
+            set
+            {
+                logTime = value;
             }
         }
     }

@@ -26,6 +26,9 @@ namespace LorsaTor.Model
         /// Not nullable: a record never given a time holds DateTime.MinValue, not null.
         /// </summary>
         private DateTime upTime;
+        private string cell;
+        private float opening;
+        private DateTime logTime;
 
         /// <summary>
         ///设备标志
@@ -138,6 +141,54 @@ namespace LorsaTor.Model
             set
             {
                 upTime = value;
+            }
+        }
+
+        /// <summary>
+        /// 电量
+        /// </summary>
+        public string CELL
+        {
+            get
+            {
+                return cell;
+            }
+
+            set
+            {
+                cell = value;
+            }
+        }
+
+        /// <summary>
+        /// 开度
+        /// </summary>
+        public float OPENING
+        {
+            get
+            {
+                return opening;
+            }
+
+            set
+            {
+                opening = value;
+            }
+        }
+
+        /// <summary>
+        /// 记录时间
+        /// </summary>
+        public DateTime LOGTIME
+        {
+            get
+            {
+                return logTime;
+            }
+
+            set
+            {
+                logTime = value;
             }
         }
     }

@@ -1,0 +1,7 @@
+namespace LorsaTor.IDAL
+{
+    public interface IAlarm
+    {
+        void insert(LorsaTor.Model.Alarm alarm);
+    }
+}

@@ -1,0 +1,13 @@
+namespace LorsaTor.IDAL
+{
+    public interface IBR
+    {
+        void insert(LorsaTor.Model.BR br);
+
+        void insertAlarm(LorsaTor.Model.Alarm alarm);
+
+        LorsaTor.Model.Config selectConfig(string devcode);
+
+        void updateConfigStatus(string devcode);
+    }
+}

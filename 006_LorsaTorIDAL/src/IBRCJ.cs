@@ -1,0 +1,7 @@
+namespace LorsaTor.IDAL
+{
+    public interface IBRCJ
+    {
+        void insert(LorsaTor.Model.BRCJ cj);
+    }
+}
