@@ -40,7 +40,7 @@ namespace LorsaTor
                 Model.BR br = new Model.BR();
                 float f = strHexToSingle(DataValue.Substring(i * 8, 8));
                 // A missing battery tag stores an empty CELL rather than failing.
-                br.CELL = cellTag == null ? "" : cellTag.Cell;
+                br.CELL = cellTag == null ? "" : cellTag.Cell.ToString();
                 br.OPENING = f;
                 br.LOGTIME = DateTime.Now;
                 // Readings are spaced one interval apart from the upload time: with CollectInter

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using SuperSocket.SocketBase;
 using SuperSocket.SocketBase.Protocol;
-using SuperSocket.SocketBase.Config;
 using SuperSocket.Facility.Protocol;
 using SuperSocket.SocketBase.Command;
 using LorsaTor.BLL;
@@ -87,7 +86,7 @@ namespace LorsaTor
             dataList.AddRange(timeTag);
             #endregion
 
-            BR br = BR.getInstance();
+            LorsaTor.BLL.BR br = LorsaTor.BLL.BR.getInstance();
             Config config = br.selectConfig(devCode);
 
             // With no stored config, only the time tag is sent.

@@ -13,7 +13,7 @@ namespace LorsaTor
             SensorException3Tag sT = (SensorException3Tag)tag as SensorException3Tag;
             int state = sT.state;
             session.Logger.Info("传感器4上传容错信息：oid：" + tag.Oid + ";value:" + state);
-            Alarm alarm = new Alarm();
+            Model.Alarm alarm = new Model.Alarm();
             alarm.DEVCODE = (br.DEVCODE);
             // State 1 is a fault and state 0 returns with no alarm. Any other value, including
             // negatives from hex parsing, is stored as an unknown-anomaly alarm.

@@ -6,10 +6,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using SuperSocket.Facility.Protocol;
 using SuperSocket.SocketBase;
-using SuperSocket.SocketBase.Config;
 using SuperSocket.SocketBase.Logging;
-using SuperSocket.SocketBase.Metadata;
-using SuperSocket.SocketBase.Provider;
 
 namespace LorsaTor
 {
