@@ -117,14 +117,7 @@ namespace SuperSocket.SocketBase
                 session.Logger.Error("no command for " + request.Key);
                 return;
             }
-            try
-            {
-                command.ExecuteCommand(session, request);
-            }
-            catch (Exception e)
-            {
-                session.Logger.Error(e.ToString());
-            }
+            command.ExecuteCommand(session, request);
         }
     }
 }
