@@ -108,11 +108,10 @@ namespace LorsaTor.DAL
             // Voltages fill parms[1] onward in the order of the SQL column list; only four slots
             // (1..4) exist before the currents start at 5.
             int i=1;
-            // Each nullable element is cast to float, so a null reading throws
-            // InvalidOperationException instead of being stored as NULL.
+            // A null reading is stored as NULL.
             foreach (float? voltage in br.VOLTAGES)
             {
-                float v = (float)voltage;
+                float? v = voltage;
                 parms[i++].Value = v;
             }
 
@@ -121,7 +120,7 @@ namespace LorsaTor.DAL
             int j=5;
             foreach(float? electricity in br.ELECTRICITYS)
             {
-                float v1 = (float)electricity;
+                float? v1 = electricity;
                 parms[j++].Value = v1;
             }
             // Indexes 17..20 are fixed positions in the array built by GetAdapterParameters and

@@ -30,6 +30,15 @@ namespace LorsaTor.Tests
         }
 
         [Fact]
+        public void BrInsertStoresAMissingVoltageOrCurrentAsNull()
+        {
+            string devCode = Db.NewDevCode();
+            LorsaTor.BLL.BR.getInstance().insert(new System.Collections.Generic.List<BR> { new BR { DEVCODE = devCode, VOLTAGES = { 220f, null }, ELECTRICITYS = { null, 1.5f }, UPTIME = DateTime.Now } });
+
+            Assert.Equal(1L, Db.Scalar("select count(*) from data_elec where devcode=@d and voltage1=220 and voltage2 is null and electricity1 is null and electricity2=1.5", ("@d", devCode)));
+        }
+
+        [Fact]
         public void UpdateSequenceRebuildsTheIdAsFirstAutoIncrementKey()
         {
             string devCode = Db.NewDevCode();
