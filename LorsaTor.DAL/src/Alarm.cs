@@ -159,7 +159,7 @@ namespace LorsaTor.DAL
         /// Drops the named column from BRCJ_ALARM, then adds it back as the first column: an
         /// unsigned auto-increment primary key.
         /// </summary>
-        public void updateSequence(string sequeceName)
+        public void updateSequence(string sequenceName)
         {
             MySqlTransaction transaction = null;
             using (var connection = new MySqlConnection(ConnectionStringOrderDistributedTransaction))
@@ -170,7 +170,7 @@ namespace LorsaTor.DAL
                     transaction = connection.BeginTransaction();
                     // Backtick quoting keeps the name a single identifier in the concatenated DDL.
                     // For example, x`y becomes `x``y`.
-                    string quotedName = QuoteIdentifier(sequeceName);
+                    string quotedName = QuoteIdentifier(sequenceName);
                     //处理移除原来的索引
 
                     string upSql = "ALTER TABLE " + TABLE_NAME + " DROP " + quotedName;

@@ -32,10 +32,10 @@ namespace LorsaTor.DAL
         private const string COLUMN_CELL = "CELL";
 
         /* COLUMN: SEDIMENTATION */
-        private const string COLUMN_VALUE = "SEDIMENTATION";
+        private const string COLUMN_SEDIMENTATION = "SEDIMENTATION";
 
         /* COLUMN: TEMPERATURE */
-        private const string COLUMN_VALUE2 = "TEMPERATURE";
+        private const string COLUMN_TEMPERATURE = "TEMPERATURE";
 
         /* COLUMN: UPTIME */
         private const string COLUMN_UPTIME = "UPTIME";
@@ -50,10 +50,10 @@ namespace LorsaTor.DAL
         private const string PARM_CELL = "@CELL";
 
         /* PARAM: @SEDIMENTATION */
-        private const string PARM_VALUE = "@SEDIMENTATION";
+        private const string PARM_SEDIMENTATION = "@SEDIMENTATION";
 
         /* PARAM: @TEMPERATURE */
-        private const string PARM_VALUE2 = "@TEMPERATURE";
+        private const string PARM_TEMPERATURE = "@TEMPERATURE";
 
         /* PARAM: @UPTIME */
         private const string PARM_UPTIME = "@UPTIME";
@@ -126,7 +126,7 @@ namespace LorsaTor.DAL
         /// unsigned auto-increment primary key. The name is used as a column identifier, not as a
         /// value.
         /// </summary>
-        public void updateSequence(string sequeceName)
+        public void updateSequence(string sequenceName)
         {
             MySqlTransaction transaction = null;
             using (var connection = new MySqlConnection(ConnectionStringOrderDistributedTransaction))
@@ -138,7 +138,7 @@ namespace LorsaTor.DAL
                     // The name is wrapped in backticks with inner backticks doubled, so it stays a
                     // single identifier inside the concatenated DDL. For example, a`b becomes
                     // `a``b`.
-                    string quotedName = QuoteIdentifier(sequeceName);
+                    string quotedName = QuoteIdentifier(sequenceName);
                     //处理移除原来的索引
 
                     string upSql = "ALTER TABLE " + TABLE_NAME + " DROP " + quotedName;
@@ -196,8 +196,8 @@ namespace LorsaTor.DAL
                                                         new MySqlParameter(PARM_DEVCODE, MySqlDbType.VarChar, 255),
                                                         new MySqlParameter(PARM_LOGTIME, MySqlDbType.DateTime),
                                                         new MySqlParameter(PARM_CELL, MySqlDbType.VarChar, 255),
-                                                        new MySqlParameter(PARM_VALUE, MySqlDbType.Float, 20),
-                                                        new MySqlParameter(PARM_VALUE2, MySqlDbType.Float, 20),
+                                                        new MySqlParameter(PARM_SEDIMENTATION, MySqlDbType.Float, 20),
+                                                        new MySqlParameter(PARM_TEMPERATURE, MySqlDbType.Float, 20),
                                                         new MySqlParameter(PARM_UPTIME, MySqlDbType.DateTime)
                                                         };
             }

@@ -11,14 +11,14 @@ namespace LorsaTor
             //采集模块（利用振弦技术）的产品
             UploadTag utag = tag as UploadTag;
             Interval = utag.CollectInter;
-            CollecTime = utag.CollectTime;
+            CollectTime = utag.CollectTime;
             int len = utag.Len;
             String data = utag.DataValue;
             DataList = new List<object>();
             float plValue = strHexToSingle(data.Length >= 8 ? data.Substring(0, 8) : data);
             DataList.Add(plValue);
             
-            session.Logger.Info("沉降监测仪数据上传，沉降值TAG：oid：" + utag.Oid + " 采集间隔: " + Interval + " 采集时间：" + CollecTime + " 上传数值：" + data);
+            session.Logger.Info("沉降监测仪数据上传，沉降值TAG：oid：" + utag.Oid + " 采集间隔: " + Interval + " 采集时间：" + CollectTime + " 上传数值：" + data);
         }
         private float strHexToSingle(string src)
         {

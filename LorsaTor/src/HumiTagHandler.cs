@@ -16,11 +16,11 @@ namespace LorsaTor
         }
         public override void execute(RaldezaSession session, Tag tag, Model.BR br)
         {
-           UploadTag uT = (UploadTag)tag as UploadTag;
-           int collectInter = uT.CollectInter;
-            string collectTime = uT.CollectTime;
-            int len = uT.Len;
-            string dataValue = uT.DataValue;
+           UploadTag uploadTag = (UploadTag)tag as UploadTag;
+           int collectInter = uploadTag.CollectInter;
+            string collectTime = uploadTag.CollectTime;
+            int len = uploadTag.Len;
+            string dataValue = uploadTag.DataValue;
             
             // Only the first 4 bytes (8 hex chars) are decoded. A shorter value fails the length
             // check in strHexToFloat and is stored as 0.
@@ -33,7 +33,7 @@ namespace LorsaTor
             {
                 br.HUMIDITY = humi;
             }
-            session.Logger.Info("湿度数据上传TAG：oid：" + uT.Oid + " 采集间隔: " + collectInter + " 采集时间：" + collectTime + " 上传数值：" + humi);
+            session.Logger.Info("湿度数据上传TAG：oid：" + uploadTag.Oid + " 采集间隔: " + collectInter + " 采集时间：" + collectTime + " 上传数值：" + humi);
 
         }
         private float strHexToFloat(string src)

@@ -33,30 +33,30 @@ namespace LorsaTor
             headerBytes.CopyTo(concatBytes, 0);
             bodyBytes.CopyTo(concatBytes, headerBytes.Length);
 
-            string s = BitConverter.ToString(concatBytes, 0, concatBytes.Length).Replace("-","");
-            string a = s.Substring(0, 2);
-            string b = s.Substring(2, 2);
-            string c = s.Substring(4, 4);
-            string d = s.Substring(8, 12);
-            string e = s.Substring(20, 2);
-            string f = s.Substring(22, 4);
-            string g = s.Substring(26, 4);
-            string h = s.Substring(30, 2);
-            byte[] temps = new byte[s.Length / 2 - 18];
-            Array.Copy(concatBytes, 16, temps, 0, (s.Length / 2 - 18));
+            string hex = BitConverter.ToString(concatBytes, 0, concatBytes.Length).Replace("-","");
+            string head = hex.Substring(0, 2);
+            string type = hex.Substring(2, 2);
+            string lenStr = hex.Substring(4, 4);
+            string devCode = hex.Substring(8, 12);
+            string count = hex.Substring(20, 2);
+            string collectInter = hex.Substring(22, 4);
+            string collectTime = hex.Substring(26, 4);
+            string checkFlag = hex.Substring(30, 2);
+            byte[] data = new byte[hex.Length / 2 - 18];
+            Array.Copy(concatBytes, 16, data, 0, (hex.Length / 2 - 18));
             // The encrypted part starts after 16 fixed bytes and leaves out the last 2, so its
             // length is the padded payload, always a multiple of 8.
-            TEA.decrypt(ref temps, temps.Length); 
-            string decryptedHex = BitConverter.ToString(temps, 0, temps.Length).Replace("-", "");
+            TEA.decrypt(ref data, data.Length); 
+            string decryptedHex = BitConverter.ToString(data, 0, data.Length).Replace("-", "");
             // Drop the block padding. Frame length 0x0020 keeps 64 - 24 = 40 hex chars, i.e. 20
             // bytes.
-            int bodyHexLen = Math.Max(0, Math.Min(Convert.ToInt32(c, 16) * 2 - 24, decryptedHex.Length));
-            string i = decryptedHex.Substring(0, bodyHexLen);
-            string infos = "Raldeza:" + a + "," + b + "," + c + "," + d + ","
-               + e + "," + f + "," + g + "," + h + "," + i + "";
-            var nfoParser = new BasicRequestInfoParser(":", ",");
+            int bodyHexLen = Math.Max(0, Math.Min(Convert.ToInt32(lenStr, 16) * 2 - 24, decryptedHex.Length));
+            string dataValue = decryptedHex.Substring(0, bodyHexLen);
+            string infos = "Raldeza:" + head + "," + type + "," + lenStr + "," + devCode + ","
+               + count + "," + collectInter + "," + collectTime + "," + checkFlag + "," + dataValue + "";
+            var requestInfoParser = new BasicRequestInfoParser(":", ",");
 
-            return nfoParser.ParseRequestInfo(infos);
+            return requestInfoParser.ParseRequestInfo(infos);
 
            
         }

@@ -10,8 +10,8 @@ namespace LorsaTor
         }
         public override void execute(RaldezaSession session, Tag tag, Model.BR br)
         {
-            SensorException3Tag sT = (SensorException3Tag)tag as SensorException3Tag;
-            int state = sT.state;
+            SensorException3Tag exceptionTag = (SensorException3Tag)tag as SensorException3Tag;
+            int state = exceptionTag.state;
             session.Logger.Info("传感器4上传容错信息：oid：" + tag.Oid + ";value:" + state);
             Model.Alarm alarm = new Model.Alarm();
             alarm.DEVCODE = (br.DEVCODE);

@@ -8,7 +8,7 @@ namespace LorsaTor
     public abstract class TagHandler
     {
         private int interval;
-        private string collecTime;
+        private string collectTime;
         private List<object> dataList;
 
         public virtual bool isThisTag(Tag tag)
@@ -34,10 +34,10 @@ namespace LorsaTor
             set { interval = value; }
         }
 
-        public string CollecTime
+        public string CollectTime
         {
-            get { return collecTime; }
-            set { collecTime = value; }
+            get { return collectTime; }
+            set { collectTime = value; }
         }
 
         public List<object> DataList

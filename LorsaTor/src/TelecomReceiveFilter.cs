@@ -23,36 +23,36 @@ namespace LorsaTor
         protected override StringRequestInfo ProcessMatchedRequest(byte[] readBuffer, int offset, int length)
         {
             
-            string sss = System.Text.Encoding.Default.GetString(readBuffer, offset, length);
-            sss = sss.Substring(sss.LastIndexOf('\n')+1);
-            JObject joo = (JObject)JsonConvert.DeserializeObject(sss);
-            string deviceId = joo["deviceId"].ToString();
-            string service = joo["service"]["data"]["Value"].ToString();
-            byte[] s = Convert.FromBase64String(service);
+            string json = System.Text.Encoding.Default.GetString(readBuffer, offset, length);
+            json = json.Substring(json.LastIndexOf('\n')+1);
+            JObject push = (JObject)JsonConvert.DeserializeObject(json);
+            string deviceId = push["deviceId"].ToString();
+            string service = push["service"]["data"]["Value"].ToString();
+            byte[] frame = Convert.FromBase64String(service);
                         
           
             String crc16 = "";
-            if (s.Length >= 18)
+            if (frame.Length >= 18)
             {
-                Array.Reverse(s,s.Length-2,2);
-                crc16 = CodeUtils.CRC16_AD(s)+"";
+                Array.Reverse(frame,frame.Length-2,2);
+                crc16 = CodeUtils.CRC16_AD(frame)+"";
                 crc16 = StringUtil.To16HexString(string.Format("{0:X}", Convert.ToInt32(crc16)));
             }
             String finalResult;
             if (!crc16.Equals("0000"))
             { 
-                finalResult = "Raldeza:CRCERROR," + BitConverter.ToString(s, 0, s.Length).Replace("-", "");
+                finalResult = "Raldeza:CRCERROR," + BitConverter.ToString(frame, 0, frame.Length).Replace("-", "");
             }
             else
             {
                 //根据TAG模式解析数据
                
-                String hex = BitConverter.ToString(s, 0, s.Length).Replace("-", "");
+                String hex = BitConverter.ToString(frame, 0, frame.Length).Replace("-", "");
                 //FC F3 40 00 00 01 00 00 00 01 44 00 01 00 00 70 04 10 01
                 String head = hex.Substring(0, 2);
                 String type =   hex.Substring(2, 2);
                 String lenStr = hex.Substring(4, 4);
-                String oid =hex.Substring( 8, 12);
+                String devCode =hex.Substring( 8, 12);
                 String count = hex.Substring(20, 2);
                 String collectInter = hex.Substring(22, 4);
                 String collectTime = hex.Substring(26, 4);
@@ -60,7 +60,7 @@ namespace LorsaTor
 
                 byte[] data = new byte[hex.Length / 2 - 18];
                 //取出加密数据
-                Array.Copy(s,16,data,0, hex.Length / 2 - 18);
+                Array.Copy(frame,16,data,0, hex.Length / 2 - 18);
                 // tea solve
            
                 TEA.decrypt(ref data, data.Length);
@@ -73,13 +73,13 @@ namespace LorsaTor
                 else
                 {
                     String dataValue = dataHex.Substring(0,dataHexLen);
-                    finalResult = "Raldeza:" + head + "," + type + "," + lenStr + "," + oid + "," + count + "," + collectInter + "," + collectTime + "," + checkFlag + "," + dataValue + "," + deviceId;
+                    finalResult = "Raldeza:" + head + "," + type + "," + lenStr + "," + devCode + "," + count + "," + collectInter + "," + collectTime + "," + checkFlag + "," + dataValue + "," + deviceId;
                 }
             }
            
-            var requestInfo = new SuperSocket.SocketBase.Protocol.BasicRequestInfoParser(":", ",");
+            var requestInfoParser = new SuperSocket.SocketBase.Protocol.BasicRequestInfoParser(":", ",");
             
-            return requestInfo.ParseRequestInfo(finalResult);
+            return requestInfoParser.ParseRequestInfo(finalResult);
         }
 
         #endregion

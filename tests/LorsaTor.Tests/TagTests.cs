@@ -14,7 +14,7 @@ namespace LorsaTor.Tests
 
             handler.resolve(new UploadTag(oid, 16, Convert.ToHexString(BitConverter.GetBytes(1.5f)) + "00000000"), new RaldezaSession());
             Assert.Equal(30, handler.Interval);
-            Assert.Equal("08:15:00", handler.CollecTime);
+            Assert.Equal("08:15:00", handler.CollectTime);
             Assert.Equal(1.5f, handler.DataList[0]);
 
             handler.resolve(new UploadTag(oid, 4, "0102"), new RaldezaSession());
