@@ -130,18 +130,18 @@ namespace LorsaTor.DAL
         /// <param name="alarm">A given Entity</param>
         private void SetAdapterParameters(MySqlParameter[] parms, Model.Alarm alarm)
         {
-            ((MySqlParameter)parms[0]).Value = alarm.DEVCODE;
-            ((MySqlParameter)parms[1]).Value = alarm.LOGTIME;
+            parms[0].Value = alarm.DEVCODE;
+            parms[1].Value = alarm.LOGTIME;
 
             // A null message is stored as SQL NULL through DBNull.Value, while an empty string is
             // stored as an empty string.
             if (null != alarm.ALARM)
             {
-                ((MySqlParameter)parms[2]).Value = alarm.ALARM;
+                parms[2].Value = alarm.ALARM;
             }
             else
             {
-                ((MySqlParameter)parms[2]).Value = DBNull.Value;
+                parms[2].Value = DBNull.Value;
             }
         }
 

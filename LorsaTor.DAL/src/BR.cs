@@ -111,8 +111,7 @@ namespace LorsaTor.DAL
             // A null reading is stored as NULL.
             foreach (float? voltage in br.VOLTAGES)
             {
-                float? v = voltage;
-                parms[i++].Value = v;
+                parms[i++].Value = voltage;
             }
 
             // Currents fill parms[5] to parms[16], twelve slots; more than four voltages or twelve
@@ -120,8 +119,7 @@ namespace LorsaTor.DAL
             int j=5;
             foreach(float? electricity in br.ELECTRICITYS)
             {
-                float? v1 = electricity;
-                parms[j++].Value = v1;
+                parms[j++].Value = electricity;
             }
             // Indexes 17..20 are fixed positions in the array built by GetAdapterParameters and
             // must stay in step with it and with SQL_INSERT_ELEC.

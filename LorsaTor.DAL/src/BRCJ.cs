@@ -212,12 +212,12 @@ namespace LorsaTor.DAL
         /// <param name="cj">A given Entity</param>
         private void SetAdapterParameters(MySqlParameter[] parms, Model.BRCJ cj)
         {
-            ((MySqlParameter)parms[0]).Value = cj.DEVCODE;
-            ((MySqlParameter)parms[1]).Value = cj.LOGTIME;
-            ((MySqlParameter)parms[2]).Value = cj.CELL;
-            ((MySqlParameter)parms[3]).Value = cj.SEDIMENTATION;
-            ((MySqlParameter)parms[4]).Value = cj.TEMPERATURE;
-            ((MySqlParameter)parms[5]).Value = cj.UPTIME;
+            parms[0].Value = cj.DEVCODE;
+            parms[1].Value = cj.LOGTIME;
+            parms[2].Value = cj.CELL;
+            parms[3].Value = cj.SEDIMENTATION;
+            parms[4].Value = cj.TEMPERATURE;
+            parms[5].Value = cj.UPTIME;
         }
         #endregion
 

@@ -12,7 +12,6 @@ namespace LorsaTor
             UploadTag utag = tag as UploadTag;
             Interval = utag.CollectInter;
             CollectTime = utag.CollectTime;
-            int len = utag.Len;
             String data = utag.DataValue;
             DataList = new List<object>();
             float plValue = strHexToSingle(data.Length >= 8 ? data.Substring(0, 8) : data);

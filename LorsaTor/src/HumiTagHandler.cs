@@ -16,10 +16,9 @@ namespace LorsaTor
         }
         public override void execute(RaldezaSession session, Tag tag, Model.BR br)
         {
-           UploadTag uploadTag = (UploadTag)tag as UploadTag;
+           UploadTag uploadTag = tag as UploadTag;
            int collectInter = uploadTag.CollectInter;
             string collectTime = uploadTag.CollectTime;
-            int len = uploadTag.Len;
             string dataValue = uploadTag.DataValue;
             
             // Only the first 4 bytes (8 hex chars) are decoded. A shorter value fails the length
@@ -47,8 +46,7 @@ namespace LorsaTor
 
             // Byte order follows the host, so on little-endian machines the first hex pair is the
             // least significant byte.
-            float a = System.BitConverter.ToSingle(bytes, 0);
-            return a;
+            return System.BitConverter.ToSingle(bytes, 0);
         }
        
     }

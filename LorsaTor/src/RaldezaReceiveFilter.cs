@@ -19,7 +19,7 @@ namespace LorsaTor
             //方法返回消息体（body）的的长度
             //帧长减去12bytes后为对齐位数正常帧长
             //正常帧长对8取余0或非0，非0再在后面加8-正常帧长对8求余的差值
-            int dataLen = Math.Max(0, (int)header[offset + 2] * 256 + (int)header[offset + 3] - 12);
+            int dataLen = Math.Max(0, header[offset + 2] * 256 + header[offset + 3] - 12);
             // Bytes 2-3 hold the frame length, high byte first. Body is 14 fixed bytes plus the
             // payload (length - 12) padded up to 8: 0x0020 gives 20, padded 24, body 38.
             return (10 + 2 + 2 + dataLen + (dataLen % 8 == 0?0:(8-(dataLen % 8))));

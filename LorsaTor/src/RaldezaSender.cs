@@ -143,13 +143,11 @@ namespace LorsaTor
             crc[0] = CodeUtils.String2Byte(strCrc.Substring(0, 2));
             crc[1] = CodeUtils.String2Byte(strCrc.Substring(2, 2));
 
-            byte[] crcData = crc;
-
             #endregion
 
             byte[] resultData = new byte[sendData.Length + 2];
             sendData.CopyTo(resultData, 0);
-            crcData.CopyTo(resultData, sendData.Length);
+            crc.CopyTo(resultData, sendData.Length);
 
             session.Send(resultData, 0, resultData.Length);
 

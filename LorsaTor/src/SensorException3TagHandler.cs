@@ -10,11 +10,11 @@ namespace LorsaTor
         }
         public override void execute(RaldezaSession session, Tag tag, Model.BR br)
         {
-            SensorException3Tag exceptionTag = (SensorException3Tag)tag as SensorException3Tag;
+            SensorException3Tag exceptionTag = tag as SensorException3Tag;
             int state = exceptionTag.state;
             session.Logger.Info("传感器4上传容错信息：oid：" + tag.Oid + ";value:" + state);
             Model.Alarm alarm = new Model.Alarm();
-            alarm.DEVCODE = (br.DEVCODE);
+            alarm.DEVCODE = br.DEVCODE;
             // State 1 is a fault and state 0 returns with no alarm. Any other value, including
             // negatives from hex parsing, is stored as an unknown-anomaly alarm.
             if (state == 1)
@@ -30,8 +30,7 @@ namespace LorsaTor
                 alarm.ALARM = "传感器4未知异常";
             }
 
-            LorsaTor.BLL.BR bLL = LorsaTor.BLL.BR.getInstance();
-            bLL.insertAlarm(alarm);
+            LorsaTor.BLL.BR.getInstance().insertAlarm(alarm);
            
         }
     }

@@ -35,8 +35,7 @@ namespace LorsaTor
             if (frame.Length >= 18)
             {
                 Array.Reverse(frame,frame.Length-2,2);
-                crc16 = CodeUtils.CRC16_AD(frame)+"";
-                crc16 = StringUtil.To16HexString(string.Format("{0:X}", Convert.ToInt32(crc16)));
+                crc16 = StringUtil.To16HexString(string.Format("{0:X}", CodeUtils.CRC16_AD(frame)));
             }
             String finalResult;
             if (!crc16.Equals("0000"))
